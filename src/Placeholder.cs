@@ -1,0 +1,13 @@
+using System.Net.Http;
+
+namespace DAL
+{
+    /// <summary>
+    /// An empty class with no members.
+    /// </summary>
+    public class Placeholder
+    {
+    }
+
+   
+}
