@@ -433,17 +433,17 @@ namespace DAL
                 cmd.Parameters.Add("p_PRICE_MODE", OracleDbType.Varchar2).Value = "P";
                 cmd.Parameters.Add("P_SOURCE", OracleDbType.Int64).Value = source;
                 cmd.Parameters.Add("P_DESTINATION", OracleDbType.Int64).Value = destination;
-                cmd.ExecuteNonQuery();
-                strReturn = cmd.Parameters["p_out"].Value.ToString();
                 foreach (OracleParameter para in cmd.Parameters)
                 {
                     oCmdParamText += string.Format("{0}={1}, ", para.ParameterName, para.Value);
                 }
+                cmd.ExecuteNonQuery();
+                strReturn = cmd.Parameters["p_out"].Value.ToString();
                 return strReturn;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), "Function : f_txndetail_insert_MobileApi - " + oCmdParamText, "EXCEPTION:");
+                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), "Function : f_txndetail_insert_MobileApi - " + oCmdParamText, "EXCEPTION:" + ex.ToString());
                 throw;
             }
             finally
@@ -487,7 +487,7 @@ namespace DAL
             return functionReturnValue;
         }
 
-        public static double shift_detail(string log_in_user, int case_no, double p_currentshift, int laneNo, int shiftCode)
+        public static double shift_detail(string log_in_user, int case_no, long p_currentshift, int laneNo, int shiftCode)
         {
             double fn_record;
             OracleConnection cnn = new OracleConnection(ConfigurationManager.AppSettings["Connection_String"].ToString());

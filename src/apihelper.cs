@@ -83,7 +83,7 @@ namespace DAL
             catch (Exception ex)
             {
                 // Log the exception
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), "IN EXCEPTION", "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(nameof(GetNIC_Token), "IN EXCEPTION", "EXCEPTION:" + ex.ToString());
                 return accessToken;
             }
         }
@@ -114,7 +114,7 @@ namespace DAL
 
                     if (!response.IsSuccessStatusCode)
                     {
-                        ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, "Response status: " + response.IsSuccessStatusCode, "REQUEST FAILED");
+                        ClsMaintainLog.WriteErrorLogAPI(nameof(GetTAGID_ByRegNo_ChasiNo), "Response status: " + response.IsSuccessStatusCode, "REQUEST FAILED");
                         return "SKIP";
                     }
 
@@ -195,7 +195,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, "IN EXCEPTION", "EXCEPTION: " + ex?.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(nameof(GetTAGID_ByRegNo_ChasiNo), "IN EXCEPTION", "EXCEPTION: " + ex?.ToString());
                 return "SKIP";
             }
         }
@@ -233,7 +233,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), "IN EXCEPTION", "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(nameof(GetVehDetails), "IN EXCEPTION", "EXCEPTION:" + ex.ToString());
                 return null;
             }
         }
@@ -262,7 +262,7 @@ namespace DAL
 
                     if (!response.IsSuccessStatusCode)
                     {
-                        ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, "Response status: " + response.IsSuccessStatusCode, "REQUEST FAILED");
+                        ClsMaintainLog.WriteErrorLogAPI(nameof(ValidateTagId), "Response status: " + response.IsSuccessStatusCode, "REQUEST FAILED");
                         return "SKIP";
                     }
 
@@ -320,7 +320,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, "IN EXCEPTION", "EXCEPTION: " + ex?.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(nameof(ValidateTagId), "IN EXCEPTION", "EXCEPTION: " + ex?.ToString());
                 return "SKIP";
             }
         }

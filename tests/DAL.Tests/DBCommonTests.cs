@@ -79,8 +79,9 @@ namespace DAL.Tests
         [Fact]
         public void ShiftDetail_OpensAndClosesALaneShift()
         {
-            double cashShift = DBCommon.GenerateShiftCode("1234", "7");
+            long cashShift = DBCommon.GenerateShiftCode("1234", "7");
             Assert.Equal(1, DBCommon.shift_detail("operator1", 1, cashShift, 7, 1));
+            Assert.Equal(cashShift, DBCommon.FillDataTable("SELECT CASH_SHIFT_CODE FROM SHIFT_DETAIL ORDER BY SHIFT_DETAIL_ID DESC LIMIT 1").Rows[0][0]);
             Assert.Equal(1, DBCommon.shift_detail("operator1", 2, cashShift, 7, 1));
             Assert.Equal(0, DBCommon.shift_detail("operator1", 2, cashShift, 7, 1)); // none open now
         }
