@@ -42,7 +42,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), sQ, "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, sQ, "EXCEPTION:" + ex.ToString());
                 throw;
             }
         }
@@ -52,16 +52,13 @@ namespace DAL
             string code = string.Empty;
             try
             {
-                DataSet shift_ds = new DataSet();
-                shift_ds = Get_MultipleRecord("SHIFT_CODE,SHIFT_DESC,SHIFT_START_TIME,SHIFT_END_TIME, DATA_REPLICATE", "MD_SHIFT", "WHERE SHIFT_STATUS='O' and B_CANCEL=0");
+                DataSet shift_ds = Get_MultipleRecord("SHIFT_CODE,SHIFT_DESC,SHIFT_START_TIME,SHIFT_END_TIME, DATA_REPLICATE", "MD_SHIFT", "WHERE SHIFT_STATUS='O' and B_CANCEL=0");
 
                 for (int shift_tr = shift_ds.Tables[0].Rows.Count, i = 0; i < shift_tr; i++)
                 {
                     string SHIFT_CODE = shift_ds.Tables[0].Rows[i].ItemArray[0].ToString();
-                    string SHIFT_DESC = shift_ds.Tables[0].Rows[i].ItemArray[1].ToString();
                     string SHIFT_START_TIME = shift_ds.Tables[0].Rows[i].ItemArray[2].ToString();
                     string SHIFT_END_TIME = shift_ds.Tables[0].Rows[i].ItemArray[3].ToString();
-                    string SHIFT_DATA_REPLICATE = shift_ds.Tables[0].Rows[i].ItemArray[4].ToString();
 
                     if (Convert.ToDateTime(SHIFT_START_TIME).TimeOfDay <= Convert.ToDateTime(SHIFT_END_TIME).TimeOfDay)
                     {
@@ -93,7 +90,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), "IN EXCEPTION " + timeOfShift.ToString(), "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, "IN EXCEPTION " + timeOfShift.ToString(), "EXCEPTION:" + ex.ToString());
                 throw;
             }
         }
@@ -121,7 +118,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), sQuery, "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, sQuery, "EXCEPTION:" + ex.ToString());
                 throw;
             }
         }
@@ -130,7 +127,6 @@ namespace DAL
         {
             try
             {
-                long cashShiftCode;
                 DateTime dt = DateTime.Now;
                 string Year = dt.Year.ToString();
                 string Month = dt.Month.ToString();
@@ -138,10 +134,10 @@ namespace DAL
                 {
                     Month = "0" + Month;
                 }
-                string Date = dt.Day.ToString();
-                if (Date.Length < 2)
+                string Day = dt.Day.ToString();
+                if (Day.Length < 2)
                 {
-                    Date = "0" + Date;
+                    Day = "0" + Day;
                 }
                 string Hour = dt.Hour.ToString();
                 if (Hour.Length < 2)
@@ -153,20 +149,18 @@ namespace DAL
                 {
                     Minute = "0" + Minute;
                 }
-                string LocalCode = Year + Month + Date + Hour + Minute;
-                string LaneNo = LaneNumber.ToString();
+                string LocalCode = Year + Month + Day + Hour + Minute;
+                string LaneNo = LaneNumber;
                 if (LaneNo.Length < 2)
                 {
                     LaneNo = "0" + LaneNo;
                 }
                 string ShiftCode = PlazaCode.ToString() + LocalCode + LaneNo;
-                cashShiftCode = (Convert.ToInt64(ShiftCode));
-
-                return cashShiftCode;
+                return Convert.ToInt64(ShiftCode);
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), "PLAZA CODE" + PlazaCode + "LANE NO" + LaneNumber, "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, "PLAZA CODE" + PlazaCode + "LANE NO" + LaneNumber, "EXCEPTION:" + ex.ToString());
                 throw;
             }
         }
@@ -174,8 +168,7 @@ namespace DAL
         public static DataSet Get_MultipleRecord(string FieldName, string TableName, string WhereClause)
         {
             string strSQLQuery = "";
-            string constrng;
-            constrng = ConfigurationManager.AppSettings["Connection_String"].ToString();
+            string constrng = ConfigurationManager.AppSettings["Connection_String"].ToString();
             DataSet odataset = new DataSet();
 
             OracleConnection ocon = new OracleConnection(constrng);
@@ -200,7 +193,7 @@ namespace DAL
                 ocon.Dispose();
                 ocmd.Dispose();
                 odataadp.Dispose();
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), strSQLQuery, "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, strSQLQuery, "EXCEPTION:" + ex.ToString());
                 throw;
             }
         }
@@ -210,8 +203,7 @@ namespace DAL
             string[] retval = new string[2];
             try
             {
-                DataSet shift_ds = new DataSet();
-                shift_ds = Get_MultipleRecord("SHIFT_CODE,SHIFT_DESC,SHIFT_START_TIME,SHIFT_END_TIME, DATA_REPLICATE", "MD_SHIFT", "WHERE SHIFT_STATUS='O' and B_CANCEL=0");
+                DataSet shift_ds = Get_MultipleRecord("SHIFT_CODE,SHIFT_DESC,SHIFT_START_TIME,SHIFT_END_TIME, DATA_REPLICATE", "MD_SHIFT", "WHERE SHIFT_STATUS='O' and B_CANCEL=0");
 
                 for (int shift_tr = shift_ds.Tables[0].Rows.Count, i = 0; i < shift_tr; i++)
                 {
@@ -229,19 +221,19 @@ namespace DAL
                             retval[1] = SHIFT_DESC;
 
                             if (SHIFT_CODE!="3")
-                            txn_date = Convert.ToString(DateTime.Now.ToString("dd-MMM-yyyy"));
+                            txn_date = DateTime.Now.ToString("dd-MMM-yyyy");
                             else
                             {
                                 switch (SHIFT_DATA_REPLICATE)
                                 {
                                     case "1":
-                                        txn_date = Convert.ToString(DateTime.Now.AddDays(-1).ToString("dd-MMM-yyyy"));
+                                        txn_date = DateTime.Now.AddDays(-1).ToString("dd-MMM-yyyy");
                                         break;
                                     case "2":
-                                        txn_date = Convert.ToString(DateTime.Now.AddDays(+1).ToString("dd-MMM-yyyy"));
+                                        txn_date = DateTime.Now.AddDays(+1).ToString("dd-MMM-yyyy");
                                         break;
                                     default:
-                                        txn_date = Convert.ToString(DateTime.Now.ToString("dd-MMM-yyyy"));
+                                        txn_date = DateTime.Now.ToString("dd-MMM-yyyy");
                                         break;
                                 }
                             }
@@ -260,13 +252,13 @@ namespace DAL
                                 switch (SHIFT_DATA_REPLICATE)
                                 {
                                     case "1":
-                                        txn_date = Convert.ToString(DateTime.Now.ToString("dd-MMM-yyyy"));
+                                        txn_date = DateTime.Now.ToString("dd-MMM-yyyy");
                                         break;
                                     case "2":
-                                        txn_date = Convert.ToString(DateTime.Now.AddDays(+1).ToString("dd-MMM-yyyy"));
+                                        txn_date = DateTime.Now.AddDays(+1).ToString("dd-MMM-yyyy");
                                         break;
                                     default:
-                                        txn_date = Convert.ToString(DateTime.Now.ToString("dd-MMM-yyyy"));
+                                        txn_date = DateTime.Now.ToString("dd-MMM-yyyy");
                                         break;
                                 }
                                 break;
@@ -280,13 +272,13 @@ namespace DAL
                             switch (SHIFT_DATA_REPLICATE)
                             {
                                 case "1":
-                                    txn_date = Convert.ToString(DateTime.Now.AddDays(-1).ToString("dd-MMM-yyyy"));
+                                    txn_date = DateTime.Now.AddDays(-1).ToString("dd-MMM-yyyy");
                                     break;
                                 case "2":
-                                    txn_date = Convert.ToString(DateTime.Now.ToString("dd-MMM-yyyy"));
+                                    txn_date = DateTime.Now.ToString("dd-MMM-yyyy");
                                     break;
                                 default:
-                                    txn_date = Convert.ToString(DateTime.Now.ToString("dd-MMM-yyyy"));
+                                    txn_date = DateTime.Now.ToString("dd-MMM-yyyy");
                                     break;
                             }
                             break;
@@ -298,7 +290,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), "IN EXCEPTION", "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, "IN EXCEPTION", "EXCEPTION:" + ex.ToString());
                 throw;
             }
         }
@@ -307,8 +299,7 @@ namespace DAL
         {
             string functionReturnValue = null;
             string strSQLQuery = "";
-            string constrng;
-            constrng = ConfigurationManager.AppSettings["Connection_String"].ToString();
+            string constrng = ConfigurationManager.AppSettings["Connection_String"].ToString();
 
             OracleConnection ocon = new OracleConnection(constrng);
             if (ocon.State == ConnectionState.Closed)
@@ -319,8 +310,7 @@ namespace DAL
             OracleCommand ocmd = new OracleCommand(strSQLQuery, ocon);
             try
             {
-                OracleDataReader odreader;
-                odreader = ocmd.ExecuteReader();
+                OracleDataReader odreader = ocmd.ExecuteReader();
                 if (!odreader.HasRows)
                 {
                     functionReturnValue = null;
@@ -349,7 +339,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), strSQLQuery, "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, strSQLQuery, "EXCEPTION:" + ex.ToString());
                 throw;
             }
             finally
@@ -367,7 +357,6 @@ namespace DAL
                                                    string CCH_TXN_NO, string TAG_SIGNATURE, string USER_MEMORY, string NUMBER_OF_AXLES, string INTER_AXLE_DISTANCE, string VEH_HEIGHT,
                                                    string DOUBLE_WHEEL, string VEH_LENGTH, string ISSUER_ID, int source, int destination, string TimeStamp)
         {
-            string strReturn;
             OracleConnection cnn = new OracleConnection(ConfigurationManager.AppSettings["Connection_String"].ToString());
             OracleCommand cmd = new OracleCommand();
             string oCmdParamText = string.Empty;
@@ -438,12 +427,11 @@ namespace DAL
                     oCmdParamText += string.Format("{0}={1}, ", para.ParameterName, para.Value);
                 }
                 cmd.ExecuteNonQuery();
-                strReturn = cmd.Parameters["p_out"].Value.ToString();
-                return strReturn;
+                return cmd.Parameters["p_out"].Value.ToString();
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), "Function : f_txndetail_insert_MobileApi - " + oCmdParamText, "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, "Function : f_txndetail_insert_MobileApi - " + oCmdParamText, "EXCEPTION:" + ex.ToString());
                 throw;
             }
             finally
@@ -474,7 +462,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), str, "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, str, "EXCEPTION:" + ex.ToString());
                 throw;
             }
             finally
@@ -489,7 +477,6 @@ namespace DAL
 
         public static double shift_detail(string log_in_user, int case_no, long p_currentshift, int laneNo, int shiftCode)
         {
-            double fn_record;
             OracleConnection cnn = new OracleConnection(ConfigurationManager.AppSettings["Connection_String"].ToString());
             OracleCommand cmd = new OracleCommand();
             try
@@ -506,14 +493,13 @@ namespace DAL
                 cmd.Parameters.Add("txn_date", OracleDbType.Date).Value = System.DateTime.Now;
                 cmd.Parameters.Add("mdshiftCode", OracleDbType.Varchar2).Value = shiftCode;
                 cmd.ExecuteNonQuery();
-                fn_record = ((Oracle.ManagedDataAccess.Types.OracleDecimal)cmd.Parameters["transaction_status"].Value).ToDouble();
-                return fn_record;
+                return ((Oracle.ManagedDataAccess.Types.OracleDecimal)cmd.Parameters["transaction_status"].Value).ToDouble();
             }
             catch (Exception ex)
             {
                 cmd.Dispose();
                 cnn.Dispose();
-                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name.ToString(), "Function: F_SHIFT_DETAIL - " + log_in_user + "," + case_no + "," + p_currentshift + "," + laneNo + "," + shiftCode, "EXCEPTION:" + ex.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(System.Reflection.MethodBase.GetCurrentMethod().Name, "Function: F_SHIFT_DETAIL - " + log_in_user + "," + case_no + "," + p_currentshift + "," + laneNo + "," + shiftCode, "EXCEPTION:" + ex.ToString());
                 throw;
             }
             finally
