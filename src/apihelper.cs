@@ -33,7 +33,6 @@ namespace DAL
 
             try
             {
-                JObject jResults = new JObject();
                 using (HttpClient httpClient = new HttpClient())
                 {
                     // Add the necessary parameters
@@ -57,10 +56,8 @@ namespace DAL
                     if (response.IsSuccessStatusCode)
                     {
                         string responseBody = await response.Content.ReadAsStringAsync();
-                        string azresponse = responseBody;
-                        responseBody = "";
                         // Parse the response JSON
-                        jResults = JObject.Parse(azresponse);
+                        JObject jResults = JObject.Parse(responseBody);
 
                         // Check if the response contains "access_token"
                         if (jResults.TryGetValue("access_token", out JToken tokens))
@@ -69,12 +66,7 @@ namespace DAL
                             // quotes.
                             accessToken = tokens.ToString();
                         }
-
-                        azresponse = "";
                     }
-                    requestBody = null;
-                    base64String = null;
-                    response = null;
                 }
 
                 // Return access token (or null if not found)
@@ -195,7 +187,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(nameof(GetTAGID_ByRegNo_ChasiNo), "IN EXCEPTION", "EXCEPTION: " + ex?.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(nameof(GetTAGID_ByRegNo_ChasiNo), "IN EXCEPTION", "EXCEPTION: " + ex.ToString());
                 return "SKIP";
             }
         }
@@ -208,7 +200,7 @@ namespace DAL
         {
             try
             {
-                var variable = new
+                var payload = new
                 {
                     vrn = vrn,
                     clntID = clntID
@@ -217,7 +209,7 @@ namespace DAL
                 using (HttpClient httpClient = new HttpClient())
                 {
                     httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
-                    string jsonPayload = JsonConvert.SerializeObject(variable);
+                    string jsonPayload = JsonConvert.SerializeObject(payload);
 
                     var response = await httpClient.PostAsync(apiUrl, new StringContent(jsonPayload, Encoding.UTF8, "application/json"));
                     if (!response.IsSuccessStatusCode)
@@ -268,13 +260,13 @@ namespace DAL
 
                     string responseText = await response.Content.ReadAsStringAsync();
 
-                    // 1️⃣ check empty
+                    // check empty
                     if (string.IsNullOrWhiteSpace(responseText))
                     {
                         return "NOT FOUND";
                     }
 
-                    // 2️⃣ check FAILURE structure
+                    // check FAILURE structure
                     if (responseText.Contains("FAILURE"))
                     {
                         return "NOT FOUND";
@@ -320,7 +312,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                ClsMaintainLog.WriteErrorLogAPI(nameof(ValidateTagId), "IN EXCEPTION", "EXCEPTION: " + ex?.ToString());
+                ClsMaintainLog.WriteErrorLogAPI(nameof(ValidateTagId), "IN EXCEPTION", "EXCEPTION: " + ex.ToString());
                 return "SKIP";
             }
         }
