@@ -4,7 +4,7 @@ using Xunit;
 
 namespace DAL.Tests
 {
-    /// <summary>J12-J15 against the gateway stand-in (stubs/gateway) that stubs/start.sh starts.</summary>
+    /// <summary>apihelper's four gateway calls against the gateway stand-in (stubs/gateway) that stubs/start.sh starts.</summary>
     public class ApiHelperTests
     {
         private const string Gateway = "http://127.0.0.1:8089/";

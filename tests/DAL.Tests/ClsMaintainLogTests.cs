@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DAL.Tests
 {
-    /// <summary>J1 and J2. ClsMaintainLog's Windows folder name is no folder on Linux: the whole
+    /// <summary>The request and error logs. ClsMaintainLog's Windows folder name is no folder on Linux: the whole
     /// name, backslashes and all, is one file in the working folder.</summary>
     public class ClsMaintainLogTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace DAL.Tests
 {
-    /// <summary>J3-J11 against the plaza database that stubs/start.sh loads from db/schema.sql. One
+    /// <summary>DBCommon's calls against the plaza database that stubs/start.sh loads from db/schema.sql. One
     /// class, so that they run one at a time.</summary>
     public class DBCommonTests
     {
